@@ -381,9 +381,9 @@ namespace QuickSearchAddin
             {
               try
               {
-                // The highlight is shown only for the Commands category and only while
-                // highlighting is enabled.
-                if (_bEnableHighLight && _highLightPopup != null && m.SearchDataCategory == SearchDataCategory.Commands)
+                // The highlight is shown only for the Ribbon category, whose Tag names the tab to
+                // open, and only while highlighting is enabled.
+                if (_bEnableHighLight && _highLightPopup != null && m.SearchDataCategory == SearchDataCategory.Ribbon)
                 {
                   // Open the location of the control so it can be seen
                   MapInfoApplication.Ribbon.SetActiveTab(m.Tag);
