@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MapInfo.Types;
-using QuickSearchAddin;
 using Xunit;
 
 namespace QuickSearchAddin.Tests
