@@ -84,7 +84,7 @@ namespace QuickSearchAddin
       _highLightPopup = new HighLight();
 
       // The trailing backslash lets callers append a file name directly to AddInDirectory.
-      AddInDirectory = String.Format(@"{0}\", Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).AbsolutePath));
+      AddInDirectory = String.Format(@"{0}\", Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath));
       ModuleDirectory = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
       // Do remember to dispose of the events when you finish
       MapInfoEvents.KeyPressed += Events_KeyPressed;
@@ -416,8 +416,10 @@ namespace QuickSearchAddin
                   (m.Control as IRibbonControlGroup)?.ExecuteCommand();
                 }
               }
-              catch
-              { }
+              catch (Exception ex)
+              {
+                MessageBox.Show(ex.Message);
+              }
             }
           }
         }
@@ -459,6 +461,11 @@ namespace QuickSearchAddin
       if (_dummyBtn != null)
       {
         MapInfoApplication.TitleBar.Controls.Remove(_dummyBtn);
+      }
+
+      if (_enableHighlightMenuItem != null)
+      {
+        ThisApplication.Menu.Controls.Remove(_enableHighlightMenuItem);
       }
 
       // With these fields null, the focus shortcut does nothing after unload.

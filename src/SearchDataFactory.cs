@@ -183,9 +183,10 @@ namespace QuickSearchAddin
                         {
                         }
                     }
+                }
 
-                    // Only reached when runningApps is non-null; a null regisApps then throws and
-                    // ends the refresh, leaving the running applications already added.
+                if (regisApps != null)
+                {
                     foreach (var app in regisApps)
                     {
                         try

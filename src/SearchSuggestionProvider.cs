@@ -27,13 +27,13 @@ namespace QuickSearchAddin
             try
             {
                 var ribbonResults = SearchDataFactory.RibbonCommands
-                    .Where(cmd => cmd.Keywords.Any(ph => ph.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant()))).AsParallel();
+                    .Where(cmd => cmd.Keywords.Any(ph => ph.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant()))).AsParallel().AsOrdered();
                 
                 var backstageResults = SearchDataFactory.BackstageCommands
-                    .Where(cmd => cmd.Keywords.Any(ph => ph.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant()))).AsParallel().Take(5);
+                    .Where(cmd => cmd.Keywords.Any(ph => ph.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant()))).AsParallel().AsOrdered().Take(5);
                 
                 var appResults = SearchDataFactory.MbApplications
-                    .Where(cmd => cmd.Caption.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant()) || cmd.Description.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant())).AsParallel().Take(5);
+                    .Where(cmd => cmd.Caption.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant()) || cmd.Description.ToUpperInvariant().Contains(filter.Trim().ToUpperInvariant())).AsParallel().AsOrdered().Take(5);
 
                 var results = ribbonResults.ToList();
                 results.AddRange(backstageResults);

@@ -19,6 +19,7 @@ namespace QuickSearchAddin
             // Defaults stay in force for any key that is missing or fails to parse.
             Enable_Command_Highlight = true;
             Command_Highlight_TimeSpan_Seconds = 4;
+            Command_Highlight_Color = Colors.Blue;
             try
             {
                 // Access the .NET configuration file in the add-in folder
@@ -61,8 +62,6 @@ namespace QuickSearchAddin
                     var converted = _colorConverter.ConvertFromInvariantString(commandHighlightBrush.Value);
                     if (converted != null)
                     {
-                        // With no Command_Highlight_Brush key the colour stays default(Color), not
-                        // Blue; Blue is used only when conversion throws.
                         Command_Highlight_Color = (Color)converted;
                     }
                 }
