@@ -388,7 +388,7 @@ namespace QuickSearchAddin
                   // Open the location of the control so it can be seen
                   MapInfoApplication.Ribbon.SetActiveTab(m.Tag);
                   // The parent item is framed when one is set; otherwise the control itself is.
-                  if (((m.ParentControl ?? m.Control) as IMapInfoControl) is IMapInfoControl parentLocation)
+                  if ((m.ParentControl ?? m.Control) is IMapInfoControl parentLocation)
                   {
                     // Having set the current active tab, the location must be retrieved fresh since the UI will have updated
                     var pt = parentLocation.ScreenCoordinates;
@@ -407,7 +407,7 @@ namespace QuickSearchAddin
                 }
 
                 // The command runs after the popup opens. The popup closes on its own timer.
-                if (m.Control as ICommandControl is ICommandControl iCommand)
+                if (m.Control is ICommandControl iCommand)
                 {
                   iCommand.ExecuteCommand();
                 }

@@ -303,30 +303,29 @@ namespace QuickSearchAddin
             if (!ri.Visible)
                 return;
 
-            if (ctrl is IControlGroup)
+            if (ctrl is IControlGroup controlGroup)
             {
                 var cgCaption = ri.Caption;
-                var controls = (ctrl as IControlGroup).Controls;
+                var controls = controlGroup.Controls;
                 // A context menu item with no children is itself a command, not a container.
                 if (ctrl is IContextMenuMenuItem && !(ctrl is IRibbonMenuItemControl) && controls.Count == 0)
                 {
-                    DumpICommandControl(ri, tabName, baseString, category, parent ?? ctrl as IMapInfoControl, searchDataCategory);
+                    DumpICommandControl(ri, tabName, baseString, category, parent ?? controlGroup, searchDataCategory);
                     return;
                 }
 
                 // Nested group captions are chained with Filler, e.g. "Table → Import"; an empty
                 // caption adds no segment.
-                DumpIMapInfoControlCollection((ctrl as IControlGroup).Controls,
+                DumpIMapInfoControlCollection(controls,
                     tabName,
                     string.IsNullOrWhiteSpace(cgCaption) ? baseString : (string.IsNullOrWhiteSpace(baseString) ? cgCaption : $"{baseString} {Filler} {cgCaption}"),
                     category,
-                    parent ?? ctrl as IMapInfoControl,
+                    parent ?? controlGroup,
                     searchDataCategory);
             }
-            else if (ctrl is IRibbonGalleryControl)
+            else if (ctrl is IRibbonGalleryControl galleryCtrl)
             {
 
-                var galleryCtrl = ctrl as IRibbonGalleryControl;
                 var groups = galleryCtrl.Groups;
                 for (var j = 0; j < groups.Count; j++)
                 {
