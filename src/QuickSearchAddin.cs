@@ -251,7 +251,7 @@ namespace QuickSearchAddin
           MapInfoApplication?.OpenHelp(HelpContextId);
           return;
         }
-        if (e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Home || e.Key == Key.End || e.Key == Key.Home ||
+        if (e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Home || e.Key == Key.End ||
           e.Key == Key.Delete || e.Key == Key.Back)
         {
           // Relatively simple keys - supply any KeyDown events to them.
