@@ -40,7 +40,7 @@ namespace QuickSearchAddin
             //Read Keyword 
             try
             {
-                string fileName = Path.Combine(QuickSearchAddin.AddInDirectory, string.Format("keyword_{0}.csv", QuickSearchAddin.IsoLangcode));
+                string fileName = Path.Combine(QuickSearchAddin.AddInDirectory, string.Format(QuickSearchAddin.SearchDataFile, QuickSearchAddin.IsoLangcode));
                 if (File.Exists(fileName))
                 {
                     using (TextReader sr = new StreamReader(fileName))
