@@ -44,10 +44,10 @@ namespace QuickSearchAddin
         }
         if (Control != null)
         {
-          var visibleRibbonControl = Control as IRibbonControlGroup;
-          if (visibleRibbonControl != null)
+          var controlGroup = Control as IRibbonControlGroup;
+          if (controlGroup != null)
           {
-            return visibleRibbonControl.IsLauncherVisible;
+            return controlGroup.IsLauncherVisible;
           }
           return Control.Enabled;
         }

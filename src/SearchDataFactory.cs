@@ -235,7 +235,7 @@ namespace QuickSearchAddin
             {
                 var tab = tabs[t];
                 var tabName = tab.Name;
-                var baseString = tab.Caption;
+                var tabCaption = tab.Caption;
 
                 var groups = tab.Groups;
                 for (var i = 0; i < groups.Count; i++)
@@ -248,7 +248,7 @@ namespace QuickSearchAddin
                     var collection = controlGroup.Controls;
                     for (var j = 0; j < collection.Count; j++)
                     {
-                        DumpIControl(collection[j], tabName, controlGroup.Caption, baseString, null, SearchDataCategory.Ribbon);
+                        DumpIControl(collection[j], tabName, controlGroup.Caption, tabCaption, null, SearchDataCategory.Ribbon);
                     }
                     if (controlGroup.IsLauncherVisible)
                     {
@@ -258,7 +258,7 @@ namespace QuickSearchAddin
                             ParentControl = null,
                             Tag = tabName,
                             SearchDataCategory = SearchDataCategory.Ribbon,
-                            Category = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(baseString.ToLower())
+                            Category = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(tabCaption.ToLower())
                         };
                         data.Keywords.Add(Properties.Resources.Launcher_Caption);
                         IRibbonToolTip tooltip = controlGroup.LauncherToolTip;
@@ -387,9 +387,9 @@ namespace QuickSearchAddin
 
                     data.Keywords.Add(data.Caption);
 
-                    if (ribbonItem is IMapInfoControl a)
+                    if (ribbonItem is IMapInfoControl mapInfoControl)
                     {
-                        var keywords = a.Keywords;
+                        var keywords = mapInfoControl.Keywords;
                         // Get Keywords list from control if possible
                         if (!string.IsNullOrWhiteSpace(keywords))
                         {
