@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -8,7 +9,7 @@ namespace QuickSearchAddin
   public class NullImageConverter : IValueConverter
   {
     public object Convert(object value, Type targetType, object parameter,
-                global::System.Globalization.CultureInfo culture)
+                CultureInfo culture)
     {
       if (value != null)
         return value;
@@ -18,7 +19,7 @@ namespace QuickSearchAddin
     }
 
     public object ConvertBack(object value, Type targetType, object parameter,
-                global::System.Globalization.CultureInfo culture)
+                CultureInfo culture)
     {
       // This converter is one-way; values are never written back.
       return Binding.DoNothing;
