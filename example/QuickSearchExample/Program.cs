@@ -1,4 +1,4 @@
-// The start: plays MapInfo Pro's part with the stand-in from stubs/. It builds a small ribbon,
+// Plays MapInfo Pro's part with the stand-in from stubs/. It builds a small ribbon,
 // loads the add-in as the host does and shows a window with what the add-in put into the title bar.
 using MapInfo.Events;
 using MapInfo.Types;
