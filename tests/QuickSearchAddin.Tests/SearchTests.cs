@@ -10,13 +10,13 @@ namespace QuickSearchAddin.Tests
     /// <summary>
     /// The lists in SearchDataFactory are static, so every test that touches them stays in this class.
     /// </summary>
-    public class SearchJobTests
+    public class SearchTests
     {
         /// <summary>
         /// SearchDataFactory reads the keyword csv once, in its static constructor: the folder is set
         /// before any test touches it.
         /// </summary>
-        static SearchJobTests()
+        static SearchTests()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             File.WriteAllText(Path.Combine(folder, "keyword_en.csv"), "zoom in,magnify,enlarge\nlayer,overlay\ncontrol,panel\n");
